@@ -25,6 +25,8 @@ namespace AudioCtl
         [DispId(2)]
         [return: MarshalAs(UnmanagedType.BStr)]
         string GetDeviceName([In] int nID);
+        [DispId(3)]
+        int DeviceIndex { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(4)]
         void SetOutputFileName([In][MarshalAs(UnmanagedType.BStr)] string strOutFile);
@@ -37,10 +39,20 @@ namespace AudioCtl
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(7)]
         int GetDeviceLineCount();
+        [DispId(8)]
+        int DeviceLineIndex { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(9)]
         [return: MarshalAs(UnmanagedType.BStr)]
         string GetDeviceLineName([In] int nID);
+        [DispId(10)]
+        FILEFORMAT FILEFORMAT { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(11)]
+        int WaveFormatCount { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+        [DispId(12)]
+        int WaveFormatIdx { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(13)]
+        string WaveFormatName { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; }
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(18)]
         double GetRecordTime();
@@ -198,6 +210,32 @@ namespace AudioCtl
     /// The handler takes no arguments, matching OnPCMWaveData, so the event itself carries no data.
     /// ComVisible(false) keeps the handler out of any exported type library.
     /// </summary>
+    [ComVisible(false)]
+    public interface _IAudioRecordEvents_Event
+    {
+        event _IAudioRecordEvents_OnPCMWaveDataEventHandler OnPCMWaveData;
+    }
+    /// <summary>
+    /// Coclass interfaces: what `new CAudioPlayClass()` and the other classes are used through.
+    /// </summary>
+    [Guid("CB832D8F-4E2E-4692-8C85-25190760B89E")]
+    [CoClass(typeof(CAudioPlayClass))]
+    [ComImport]
+    public interface CAudioPlay : IAudioPlay
+    {
+    }
+    [Guid("2E75CA94-2F09-4998-B668-48A83F6E9D92")]
+    [CoClass(typeof(CAudioRecordClass))]
+    [ComImport]
+    public interface CAudioRecord : IAudioRecord, _IAudioRecordEvents_Event
+    {
+    }
+    [Guid("1FCD2358-FC83-4BAF-8B81-26D46AD4348A")]
+    [CoClass(typeof(CMetaDataClass))]
+    [ComImport]
+    public interface CMetaData : IMetaData
+    {
+    }
     [ComVisible(false)]
     public delegate void _IAudioRecordEvents_OnPCMWaveDataEventHandler();
 }

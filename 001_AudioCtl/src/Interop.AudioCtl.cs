@@ -31,6 +31,8 @@ namespace AudioCtl
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
         public virtual extern string GetDeviceLineName([global::System.Runtime.InteropServices.InAttribute()]int nID);
+        [global::System.Runtime.InteropServices.DispIdAttribute(10)]
+        public virtual extern int MasterVolume { [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] set; }
         [global::System.Runtime.InteropServices.DispIdAttribute(28)]
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         public virtual extern void PlayFile([global::System.Runtime.InteropServices.InAttribute(), global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.BStr)]string strFile);
@@ -102,6 +104,8 @@ namespace AudioCtl
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
         public virtual extern string GetDeviceName([global::System.Runtime.InteropServices.InAttribute()]int nID);
+        [global::System.Runtime.InteropServices.DispIdAttribute(3)]
+        public virtual extern int DeviceIndex { [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] set; }
         /// <summary>
         /// The path is marshalled as a BSTR, and a null string is passed to the component as a null
         /// BSTR.
@@ -122,10 +126,21 @@ namespace AudioCtl
         [global::System.Runtime.InteropServices.DispIdAttribute(7)]
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         public virtual extern int GetDeviceLineCount();
+        [global::System.Runtime.InteropServices.DispIdAttribute(8)]
+        public virtual extern int DeviceLineIndex { [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] set; }
         [global::System.Runtime.InteropServices.DispIdAttribute(9)]
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
         public virtual extern string GetDeviceLineName([global::System.Runtime.InteropServices.InAttribute()]int nID);
+        [global::System.Runtime.InteropServices.DispIdAttribute(10)]
+        public virtual extern FILEFORMAT FILEFORMAT { [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] set; }
+        [global::System.Runtime.InteropServices.DispIdAttribute(11)]
+        public virtual extern int WaveFormatCount { [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+        [global::System.Runtime.InteropServices.DispIdAttribute(12)]
+        public virtual extern int WaveFormatIdx { [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] set; }
+        [global::System.Runtime.InteropServices.DispIdAttribute(13)]
+        public virtual extern string WaveFormatName { [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] [return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.BStr)] get; }
+        public virtual extern event _IAudioRecordEvents_OnPCMWaveDataEventHandler OnPCMWaveData;
         [global::System.Runtime.InteropServices.DispIdAttribute(18)]
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         public virtual extern double GetRecordTime();
@@ -329,6 +344,8 @@ namespace AudioCtl
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
         string GetDeviceLineName([global::System.Runtime.InteropServices.InAttribute()]int nID);
+        [global::System.Runtime.InteropServices.DispIdAttribute(10)]
+        int MasterVolume { [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] set; }
         [global::System.Runtime.InteropServices.DispIdAttribute(28)]
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         void PlayFile([global::System.Runtime.InteropServices.InAttribute(), global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.BStr)]string strFile);

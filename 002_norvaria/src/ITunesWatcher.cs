@@ -58,6 +58,18 @@ namespace norvaria
 
         protected DateTime lastSuccessfulEventTime = DateTime.MinValue;
 
+        /// <summary>
+        /// Becomes the instance and starts the watcher loop on a thread of its own, so the caller
+        /// gets the watcher back at once.
+        /// </summary>
+        public ITunesWatcher(MainForm inMainForm)
+        {
+            mainForm = inMainForm;
+            sInstance = this;
+            Thread watcherThread = new Thread(new ThreadStart(go));
+            watcherThread.Start();
+        }
+
         public static ITunesWatcher instance() {
             return sInstance;
         }

@@ -290,7 +290,7 @@ namespace norvaria
 			if (mRec.GetDeviceCount() > 0) {
 				mRec.DeviceIndex = 0;
 			}
-			mRec.FILEFORMAT = AudioCtl.FILEFORMAT.FILEFORMAT_RIFF;
+			mRec.FILEFORMAT = AudioCtl.FILEFORMAT.FF_WAVE;
 			int cnt = mRec.GetDeviceCount();
 			string deviceName = Configuration.getString("device");
 			for (int i = 0; i<cnt; i++) {
