@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
@@ -50,6 +51,7 @@ namespace norvaria.tests
 	{
 		public static string Root;
 		public static StandIn Server;
+		private static string sOpener;
 		private static string sOpened;
 		private static Form sHost;
 
@@ -64,16 +66,17 @@ namespace norvaria.tests
 			{
 				Root = Path.GetDirectoryName(Root);
 			}
-			sOpened = Path.Combine(tempFolder(), "opened.txt");
-			Environment.SetEnvironmentVariable("OPENED_URLS", sOpened);
-			Environment.SetEnvironmentVariable("BROWSER", Path.Combine(TestContext.CurrentContext.TestDirectory, "browser.sh"));
-			Environment.SetEnvironmentVariable("ITUNES_LIBRARY", Path.Combine(TestContext.CurrentContext.TestDirectory, "library.tsv"));
+			sOpener = tempFolder();
+			sOpened = Path.Combine(sOpener, "opened.txt");
+			Environment.SetEnvironmentVariable("PATH", sOpener + ":" + Environment.GetEnvironmentVariable("PATH"));
+			Environment.SetEnvironmentVariable("ITUNES_LIBRARY", Path.Combine(TestContext.CurrentContext.TestDirectory, "short-library.tsv"));
 			Server = new StandIn();
 		}
 
 		[OneTimeTearDown]
 		public void stop()
 		{
+			endSession();
 			Server.Dispose();
 		}
 
@@ -147,6 +150,48 @@ namespace norvaria.tests
 			ui(() => find<Button>(inParent, b => b.Text == inText).PerformClick());
 		}
 
+		public static void clickLink(Control inParent, string inText)
+		{
+			ui(() =>
+			{
+				LinkLabel link = find<LinkLabel>(inParent, l => l.Text == inText);
+				typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+					.Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+			});
+		}
+
+		/// <summary>
+		/// Starts norvaria.exe as a user does, with a home folder of its own; its log is in there.
+		/// </summary>
+		public static Process startProgram(string inHome, string inArguments)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "norvaria.exe") + "\" " + inArguments);
+			info.UseShellExecute = false;
+			info.EnvironmentVariables["HOME"] = inHome;
+			info.EnvironmentVariables.Remove("XDG_CONFIG_HOME");
+			return Process.Start(info);
+		}
+
+		/// <summary>
+		/// The program's log under a home folder, or "" before there is one.
+		/// </summary>
+		public static string programLog(string inHome)
+		{
+			string store = Path.Combine(inHome, ".config", ".isolated-storage");
+			if (!Directory.Exists(store))
+			{
+				return "";
+			}
+			foreach (string log in Directory.GetFiles(store, "log.txt", SearchOption.AllDirectories))
+			{
+				using (StreamReader reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+				{
+					return reader.ReadToEnd();
+				}
+			}
+			return "";
+		}
+
 		public static T find<T>(Control inParent, Func<T, bool> inWhich) where T : Control
 		{
 			foreach (Control c in inParent.Controls)
@@ -173,6 +218,19 @@ namespace norvaria.tests
 				Assert.That(DateTime.Now, Is.LessThan(end), "timed out");
 				Thread.Sleep(100);
 			}
+		}
+
+		/// <summary>
+		/// Mono 6.8 hands an address to Process.Start as a program to run, found in PATH (its
+		/// xdg-open fallback never runs), so the tests stand in for the system browser with a
+		/// program at that address under a folder of PATH, which notes that it was opened.
+		/// </summary>
+		public static void expectOpen(string inURL)
+		{
+			string path = sOpener + "/" + inURL;
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, "#!/bin/sh\necho '" + inURL + "' >> '" + sOpened + "'\n");
+			Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
 		}
 
 		/// <summary>

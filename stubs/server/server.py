@@ -339,7 +339,7 @@ class Handler(http.server.BaseHTTPRequestHandler):
             reply = '<n:%sResponse>%s</n:%sResponse>' % (method, encode("return", typ, value), method)
             self.send(200, envelope(reply), "text/xml; charset=utf-8")
         except Fault as e:
-            fault = '<soap:Fault><faultcode>soap:Server</faultcode><faultstring>%s</faultstring></soap:Fault>' % html.escape(str(e))
+            fault = '<soap:Fault><faultcode>soap:Server</faultcode><faultstring>%s</faultstring><detail/></soap:Fault>' % html.escape(str(e))
             self.send(500, envelope(fault), "text/xml; charset=utf-8")
 
     def do_GET(self):
