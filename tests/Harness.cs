@@ -29,7 +29,8 @@ namespace norvaria.tests
 			listener.Stop();
 			mProcess = Process.Start(new ProcessStartInfo("python3",
 				"\"" + Path.Combine(Harness.Root, "stubs", "server", "server.py") + "\" --port " + port + " --state \"" + State + "\" " + inOptions)
-				{ UseShellExecute = false, RedirectStandardOutput = true });
+				{ UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+			mProcess.BeginErrorReadLine();
 			mProcess.StandardOutput.ReadLine();
 			Base = "http://127.0.0.1:" + port;
 			Api = Base + "/client/v2/api";
@@ -261,6 +262,20 @@ namespace norvaria.tests
 		/// <summary>
 		/// Opens the main window as Program does, after the session of an earlier test has ended.
 		/// </summary>
+		public static MainForm openMainWindow(string inPlaylist)
+		{
+			Assert.That(LoginModel.doLogin("dj@example.com", "spin1234", false), Is.True);
+			ITunesAPI.getPlaylistNamed(inPlaylist).PlayFirstTrack();
+			return openMainWindow();
+		}
+
+		public static string text(string inControl)
+		{
+			string text = null;
+			ui(() => text = named<Control>(MainForm.instance(), inControl).Text);
+			return text;
+		}
+
 		public static MainForm openMainWindow()
 		{
 			ui(() => new DummyDockForm(SpotAPI.getStartURL()).Show());

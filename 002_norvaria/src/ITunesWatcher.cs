@@ -434,8 +434,8 @@ namespace norvaria
                     Logger.log("There is a valid spot for this track: "+spotID);
                     mCurrentDownloadedSpot = SpotAPI.downloadSpotForID(spotID, true);
                     // fHaveSpot is only set after the download call returns, so a failed download
-                    // leaves it false.
-                    fHaveSpot = true;
+                    // (a null spot) leaves it false.
+                    fHaveSpot = mCurrentDownloadedSpot != null;
                 }
             }
         

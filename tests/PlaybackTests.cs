@@ -1,0 +1,127 @@
+using System;
+using System.Threading;
+using System.Windows.Forms;
+using NUnit.Framework;
+
+namespace norvaria.tests
+{
+	[TestFixture, NonParallelizable]
+	public class PlaybackTests
+	{
+		[SetUp]
+		public void setUp()
+		{
+			Harness.endSession();
+			Harness.freshSettings(Harness.Server);
+		}
+
+		private static int plays(StandIn inServer, int inSpot)
+		{
+			string page = inServer.get("/spot/" + inSpot);
+			int start = page.IndexOf("Played ") + 7;
+			return int.Parse(page.Substring(start, page.IndexOf(" times") - start));
+		}
+
+		private static bool playing()
+		{
+			return ITunesAPI.getPlayerState() == iTunesLib.ITPlayerState.ITPlayerStatePlaying;
+		}
+
+		[Test]
+		public void nowPlayingShowsSongArtistPageAndLinks()
+		{
+			Harness.openMainWindow("Short");
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Morning Light");
+			Assert.That(Harness.text("mCurrentArtistLink"), Is.EqualTo("The Lanterns"));
+			bool enabled = false;
+			Harness.ui(() => enabled = Harness.named<Button>(MainForm.instance(), "mSpotButton").Enabled);
+			Assert.That(enabled, Is.True);
+			Harness.waitFor(() => Harness.find<AxSHDocVw.AxWebBrowser>(MainForm.instance(), b => true).PageText.Contains("Now playing: Morning Light by The Lanterns"));
+
+			string songLink = Harness.Server.Base + "/song?title=Morning+Light&artist=The+Lanterns";
+			Harness.expectOpen(songLink);
+			Harness.clickLink(MainForm.instance(), "Morning Light");
+			Harness.waitFor(() => Array.IndexOf(Harness.opened(), songLink) >= 0);
+		}
+
+		[Test]
+		public void spotPlaysAtTrackChangeAndMusicResumes()
+		{
+			int before = plays(Harness.Server, 1);
+			Harness.openMainWindow("Short");
+			Harness.waitFor(() => Harness.text("mCurrentSongLinkLabel") == "Playing Spot:");
+			Assert.That(Harness.text("mCurrentSongLink"), Is.EqualTo("Wake up with the Lanterns"));
+			Assert.That(Harness.text("mCurrentArtistLinkLabel"), Is.EqualTo("DJ:"));
+			Assert.That(Harness.text("mCurrentArtistLink"), Is.EqualTo("DJ Nightowl"));
+			Assert.That(playing(), Is.False, "the music waits for the spot");
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Paper Boats");
+			Assert.That(plays(Harness.Server, 1), Is.EqualTo(before + 1));
+			Assert.That(playing(), Is.True);
+		}
+
+		[Test]
+		public void skipStopsSpotAndOnlyAlwaysPlaySpotSurvivesASkippedSong()
+		{
+			Harness.openMainWindow("Skip");
+			Harness.waitFor(() => ITunesWatcher.instance() != null && ITunesWatcher.instance().testing_getCurrentDownloadedSpot() != null
+				&& ITunesWatcher.instance().testing_getCurrentDownloadedSpot().isDownloaded());
+			ITunesAPI.nextTrack();
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Road songs at night");
+			Harness.click(MainForm.instance(), "Skip this spot");
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Harbour Lights");
+			Assert.That(playing(), Is.True);
+
+			Harness.waitFor(() => ITunesWatcher.instance().testing_getCurrentDownloadedSpot() != null
+				&& ITunesWatcher.instance().testing_getCurrentDownloadedSpot().isDownloaded());
+			ITunesAPI.nextTrack();
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Quiet Road");
+			Thread.Sleep(1500);
+			Assert.That(Harness.text("mCurrentSongLinkLabel"), Is.EqualTo("Current Song:"));
+		}
+
+		[Test]
+		public void spotAfterLastSongEndsWithNoSongPlaying()
+		{
+			Harness.openMainWindow("Short");
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Slow River", 40);
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Everything by the Lanterns");
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "No Song Playing");
+			Assert.That(playing(), Is.False);
+		}
+
+		[Test]
+		public void songWithoutSpotKeepsNone()
+		{
+			Harness.openMainWindow("Short");
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Paper Boats", 30);
+			Thread.Sleep(1000);
+			Assert.That(ITunesWatcher.instance().testing_getCurrentDownloadedSpot(), Is.Null);
+		}
+
+		[Test]
+		public void failedSpotDownloadDoesNotStopTheWatcher()
+		{
+			using (StandIn broken = new StandIn("--data \"" + System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "broken-spots") + "\""))
+			{
+				Harness.freshSettings(broken);
+				Harness.openMainWindow("Short");
+				Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Morning Light");
+				Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Paper Boats");
+			}
+		}
+
+		[Test]
+		public void spotPlaysThroughThePlayerWhenSet()
+		{
+			Configuration.setConfig("playSpotsInITunes", true);
+			int before = plays(Harness.Server, 1);
+			Harness.openMainWindow("Short");
+			Harness.waitFor(() => Harness.text("mCurrentSongLinkLabel") == "Playing Spot:");
+			Assert.That(ITunesAPI.getCurrentTrack().Name, Does.StartWith("spot"));
+			Assert.That(ITunesAPI.getPlaylistNamed(ITunesAPI.kTempPlaylistName).Tracks.Count, Is.EqualTo(1));
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Paper Boats");
+			Assert.That(ITunesAPI.getCurrentTrack().Name, Is.EqualTo("Paper Boats"));
+			Assert.That(plays(Harness.Server, 1), Is.EqualTo(before + 1));
+		}
+	}
+}
