@@ -55,6 +55,7 @@ namespace norvaria.tests
 		private static string sOpener;
 		private static string sOpened;
 		private static Form sHost;
+		private static Thread sUiThread;
 
 		[OneTimeSetUp]
 		public void start()
@@ -105,19 +106,21 @@ namespace norvaria.tests
 		{
 			lock (typeof(Harness))
 			{
-				if (sHost == null)
+				// Closing the main window ends every message loop (Application.Exit); a new one is
+				// started for the next test.
+				if (sUiThread == null || !sUiThread.IsAlive)
 				{
 					ManualResetEvent ready = new ManualResetEvent(false);
-					Thread thread = new Thread(() =>
+					sUiThread = new Thread(() =>
 					{
 						sHost = new Form();
 						IntPtr handle = sHost.Handle;
 						ready.Set();
 						Application.Run();
 					});
-					thread.SetApartmentState(ApartmentState.STA);
-					thread.IsBackground = true;
-					thread.Start();
+					sUiThread.SetApartmentState(ApartmentState.STA);
+					sUiThread.IsBackground = true;
+					sUiThread.Start();
 					ready.WaitOne();
 				}
 			}
