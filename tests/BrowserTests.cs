@@ -44,7 +44,7 @@ namespace norvaria.tests
 
 			Harness.expectOpen("http://elsewhere.example/page");
 			Harness.ui(() => form.navigate("http://elsewhere.example/page"));
-			Harness.waitFor(() => Array.IndexOf(Harness.opened(), "http://elsewhere.example/page") >= 0);
+			Harness.waitForOpen("http://elsewhere.example/page");
 			Harness.ui(() => form.navigate("ftp://elsewhere.example/file"));
 			Assert.That(Logger.spew(), Does.Contain("Not opening non-web URL externally: ftp://elsewhere.example/file"));
 		}

@@ -238,11 +238,11 @@ namespace norvaria.tests
 		}
 
 		/// <summary>
-		/// The addresses handed to the system browser so far.
+		/// Waits until the address has been handed to the system browser.
 		/// </summary>
-		public static string[] opened()
+		public static void waitForOpen(string inURL)
 		{
-			return File.Exists(sOpened) ? File.ReadAllLines(sOpened) : new string[0];
+			waitFor(() => File.Exists(sOpened) && File.ReadAllLines(sOpened).Contains(inURL));
 		}
 
 		/// <summary>

@@ -92,7 +92,7 @@ namespace norvaria.tests
 				Harness.click(Harness.waitForForm("NorvaRia Update"), "OK");
 				Harness.waitFor(() => result != null);
 				Assert.That(result, Is.True);
-				Assert.That(Harness.opened(), Does.Contain(newer.Base + "/download"));
+				Harness.waitForOpen(newer.Base + "/download");
 
 				result = null;
 				Harness.uiLater(() => result = checkForNewVersion());
@@ -163,8 +163,8 @@ namespace norvaria.tests
 			LoginControl panel = loginPanel();
 			Harness.clickLink(panel, "Trouble logging in?");
 			Harness.clickLink(panel, "Not a member? Sign up!");
-			Harness.waitFor(() => Array.IndexOf(Harness.opened(), Harness.Server.Base + "/forgot_password") >= 0
-				&& Array.IndexOf(Harness.opened(), "http://classic.musicservice.example/user/signup") >= 0);
+			Harness.waitForOpen(Harness.Server.Base + "/forgot_password");
+			Harness.waitForOpen("http://classic.musicservice.example/user/signup");
 		}
 
 		[Test]

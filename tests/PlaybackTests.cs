@@ -41,7 +41,7 @@ namespace norvaria.tests
 			string songLink = Harness.Server.Base + "/song?title=Morning+Light&artist=The+Lanterns";
 			Harness.expectOpen(songLink);
 			Harness.clickLink(MainForm.instance(), "Morning Light");
-			Harness.waitFor(() => Array.IndexOf(Harness.opened(), songLink) >= 0);
+			Harness.waitForOpen(songLink);
 		}
 
 		[Test]

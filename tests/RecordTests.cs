@@ -178,7 +178,7 @@ namespace norvaria.tests
 			Form settings = openSettings();
 			Harness.expectOpen("http://service.example/preferences");
 			Harness.clickLink(settings, "Edit listening preferences...");
-			Harness.waitFor(() => Array.IndexOf(Harness.opened(), "http://service.example/preferences") >= 0);
+			Harness.waitForOpen("http://service.example/preferences");
 			Harness.ui(() => Harness.named<CheckBox>(settings, "mPlaySpotsInITunesCheckbox").Checked = true);
 			Harness.click(settings, "Cancel");
 			Harness.waitFor(() => !settings.Visible);
