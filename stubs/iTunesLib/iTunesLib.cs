@@ -48,7 +48,7 @@ namespace iTunesLib
 
 	public class iTunesAppClass : iTunesApp
 	{
-		private static object sLock = new object();
+		internal static object sLock = new object();
 		private static IITLibraryPlaylist sLibrary;
 		private static List<IITPlaylist> sPlaylists;
 		private static IITPlaylist sQueue;
@@ -382,7 +382,7 @@ namespace iTunesLib
 
 		public IITTrackCollection Tracks
 		{
-			get { lock (this) { return new IITTrackCollection(new List<IITTrack>(mTracks)); } }
+			get { lock (iTunesAppClass.sLock) { return new IITTrackCollection(new List<IITTrack>(mTracks)); } }
 		}
 
 		public void Delete()
@@ -410,11 +410,14 @@ namespace iTunesLib
 			int seconds = (int)Math.Ceiling((double)BitConverter.ToInt32(file, pos + 4) / BitConverter.ToInt32(file, 28));
 			IITLibraryPlaylist library = new iTunesAppClass().LibraryPlaylist;
 			IITTrack track = new IITTrack(library, Path.GetFileNameWithoutExtension(filePath), "", "", "", seconds);
-			library.mTracks.Add(track);
-			if (this != library)
+			lock (iTunesAppClass.sLock)
 			{
-				track = track.copyFor(this);
-				mTracks.Add(track);
+				library.mTracks.Add(track);
+				if (this != library)
+				{
+					track = track.copyFor(this);
+					mTracks.Add(track);
+				}
 			}
 			return new IITOperationStatus(track);
 		}
@@ -428,7 +431,10 @@ namespace iTunesLib
 
 		public void AddTrack(ref object iTrackToAdd)
 		{
-			mTracks.Add(((IITTrack)iTrackToAdd).copyFor(this));
+			lock (iTunesAppClass.sLock)
+			{
+				mTracks.Add(((IITTrack)iTrackToAdd).copyFor(this));
+			}
 		}
 	}
 
