@@ -5,7 +5,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 port="${1:-8765}"
 dotnet build 002_norvaria/norvaria.csproj -v q -nologo >/dev/null
-python3 stubs/server/server.py --port "$port" &
+python3 stubs/server/server.py --port "$port" --state stubs/server/state &
 server=$!
 trap 'kill $server' EXIT
 sleep 1

@@ -19,10 +19,11 @@ namespace norvaria.tests
 		private Process mProcess;
 		public string Base;
 		public string Api;
-		public string State = Harness.tempFolder();
+		public string State;
 
-		public StandIn(string inOptions = "")
+		public StandIn(string inOptions = "", string inState = null)
 		{
+			State = inState ?? Harness.tempFolder();
 			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
 			int port = ((IPEndPoint)listener.LocalEndpoint).Port;

@@ -60,18 +60,29 @@ namespace norvaria.tests
 			Assert.That(Harness.programLog(home), Does.Contain("setting serverLoc to " + Harness.Server.Api));
 			string config = Path.Combine(Path.GetDirectoryName(Directory.GetFiles(home, "log.txt", SearchOption.AllDirectories)[0]), "config.xml");
 
-			NorvaRia.UserToken token = SpotAPI.Login("dj@example.com", "spin1234").token;
-			File.WriteAllText(config, "<norvaria><serverLoc>" + Harness.Server.Api + "</serverLoc><autologin>True</autologin><token>" + token.token
-				+ "</token><token_id>" + token.id + "</token_id><token_session>" + token.session + "</token_session></norvaria>");
-			program = Harness.startProgram(home, "serverLoc " + Harness.Server.Api);
-			try
+			// The token is remembered by the service across its restart, as by the program.
+			NorvaRia.UserToken token;
+			string state;
+			using (StandIn before = new StandIn())
 			{
-				Harness.waitFor(() => Harness.programLog(home).Contains("trackChangedWith"));
-				Assert.That(Harness.programLog(home), Does.Contain("LoginViaToken"));
+				Harness.freshSettings(before);
+				token = SpotAPI.Login("dj@example.com", "spin1234").token;
+				state = before.State;
 			}
-			finally
+			using (StandIn again = new StandIn("", state))
 			{
-				program.Kill();
+				File.WriteAllText(config, "<norvaria><serverLoc>" + again.Api + "</serverLoc><autologin>True</autologin><token>" + token.token
+					+ "</token><token_id>" + token.id + "</token_id><token_session>" + token.session + "</token_session></norvaria>");
+				program = Harness.startProgram(home, "serverLoc " + again.Api);
+				try
+				{
+					Harness.waitFor(() => Harness.programLog(home).Contains("trackChangedWith"));
+					Assert.That(Harness.programLog(home), Does.Contain("LoginViaToken"));
+				}
+				finally
+				{
+					program.Kill();
+				}
 			}
 		}
 

@@ -7,12 +7,14 @@ spot audio and feedback address the client opens. Only 127.0.0.1 is served.
 
     python3 server.py --port 8765 [--latest-version 1.0] [--session-seconds 3600] [--state DIR]
 
-Feedback reports are appended to DIR/feedback.txt (DIR defaults to a new temporary folder,
-printed at start).
+Feedback reports are appended to DIR/feedback.txt, and what clients gave (login tokens, anonymous
+accounts, uploaded spots, play counts) is kept in DIR/state.json and read back at start. DIR
+defaults to a new temporary folder, printed at start.
 """
 import argparse
 import base64
 import html
+import json
 import http.server
 import math
 import os
@@ -87,6 +89,25 @@ class Service:
                                      "plays": 0}
         self.tokens = {}    # token text -> user id
         self.sessions = {}  # session -> (user id, expiry)
+        self.state_file = os.path.join(state_dir, "state.json")
+        if os.path.exists(self.state_file):
+            with open(self.state_file, encoding="utf-8") as f:
+                saved = json.load(f)
+            self.tokens = saved["tokens"]
+            self.users.update({int(i): u for i, u in saved["users"].items()})
+            self.spots.update({int(i): dict(s, audio=base64.b64decode(s["audio"])) for i, s in saved["spots"].items()})
+            for i, plays in saved["plays"].items():
+                self.spots[int(i)]["plays"] = plays
+
+    def save(self):
+        """Keeps what clients gave in state.json: tokens, anonymous accounts, uploaded spots, play counts."""
+        saved = {"tokens": self.tokens, "users": {i: u for i, u in self.users.items() if u["anonymous"]},
+                 "spots": {i: dict(s, audio=base64.b64encode(s["audio"]).decode("ascii"))
+                           for i, s in self.spots.items() if s.get("uploaded")},
+                 "plays": {i: s["plays"] for i, s in self.spots.items()}}
+        with open(self.state_file + ".new", "w", encoding="utf-8") as f:
+            json.dump(saved, f)
+        os.replace(self.state_file + ".new", self.state_file)
 
     # -- sessions ---------------------------------------------------------------------------
     def new_session(self, user_id):
@@ -127,7 +148,10 @@ class Service:
     # -- SOAP calls -------------------------------------------------------------------------
     def call(self, method, a, base):
         with self.lock:
-            return getattr(self, "do_" + method)(a, base)
+            answer = getattr(self, "do_" + method)(a, base)
+            if method in ("Login", "PlayedSpot", "UploadSpot"):
+                self.save()
+            return answer
 
     def do_CheckVersion(self, a, base):
         def key(v):
@@ -209,7 +233,7 @@ class Service:
         spot_id = max(self.spots) + 1
         self.spots[spot_id] = {"title": new.get("spot_title") or "Spot", "dj": user_id, "artist": song.get("artist") or "",
                                "song": "" if whole_artist else (song.get("title") or ""), "flags": [],
-                               "audio": new["audio"], "plays": 0}
+                               "audio": new["audio"], "plays": 0, "uploaded": True}
         return "Result", {"result_code": 200, "url": "%s/spot/%d" % (base, spot_id)}
 
     def do_GetFeedbackUrl(self, a, base):
@@ -221,7 +245,7 @@ class Service:
     # -- pages ------------------------------------------------------------------------------
     def page(self, path, query, session):
         """(status, body or redirect address) for a page; pages for the client want its session."""
-        q = {k: v[0] for k, v in urllib.parse.parse_qs(query).items()}
+        q = {k: v[0] for k, v in urllib.parse.parse_qs(query, keep_blank_values=True).items()}
         with self.lock:
             user = self.session_user(session)
             if q.get("client") == "1" and user is None and path != "/restart_client":
@@ -363,7 +387,7 @@ def main():
     p.add_argument("--latest-version", default="1.0", help="the newest client version; a client below it is offered an update")
     p.add_argument("--session-seconds", type=float, default=3600, help="how long a session lasts")
     p.add_argument("--data", default=os.path.join(here, "data"), help="folder of users.tsv and spots.tsv")
-    p.add_argument("--state", default=None, help="folder for feedback.txt (default: a new temporary folder)")
+    p.add_argument("--state", default=None, help="folder for feedback.txt and state.json (default: a new temporary folder)")
     o = p.parse_args()
     state = o.state or tempfile.mkdtemp(prefix="norvaria-server-")
     os.makedirs(state, exist_ok=True)
