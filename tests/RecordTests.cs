@@ -170,6 +170,29 @@ namespace norvaria.tests
 			{
 				Assert.That(run.GetValue("NorvaRia"), Is.Not.Null);
 			}
+
+			// Each start mode reopens as saved, and OK on an untouched dialog keeps it.
+			foreach (int mode in new[] { 1, 2, 2 })
+			{
+				Harness.uiLater(() => Harness.click(MainForm.instance(), "Settings..."));
+				settings = Harness.waitForForm("Settings");
+				Harness.ui(() =>
+				{
+					ComboBox startup = Harness.named<ComboBox>(settings, "mStartupModePopup");
+					Assert.That(startup.SelectedIndex, Is.EqualTo(mode));
+					startup.SelectedIndex = 2;
+				});
+				Harness.click(settings, "OK");
+				Harness.waitFor(() => !settings.Visible);
+			}
+			using (RegistryKey run = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run"))
+			{
+				Assert.That(run.GetValue("NorvaRia"), Is.Null);
+			}
+			using (RegistryKey norvaria = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DralaVio\NorvaRia"))
+			{
+				Assert.That(norvaria.GetValue("startWithITunes"), Is.EqualTo("false"));
+			}
 		}
 
 		[Test]

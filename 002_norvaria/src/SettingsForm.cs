@@ -32,7 +32,7 @@ namespace norvaria
 				
 				mPlaySpotsInITunesCheckbox.Checked = Configuration.getBool("playSpotsInITunes", false);
 				
-				mStartupModePopup.SelectedIndex = 0;
+				mStartupModePopup.SelectedIndex = 2;
 				RegistryKey pK = Registry.CurrentUser.OpenSubKey(kNorvaRiaRegistryPath, true);
 				if(pK == null || pK.GetValue("startWithITunes") == null || pK.GetValue("startWithITunes").ToString().Equals("true"))
 					mStartupModePopup.SelectedIndex = 0;
