@@ -171,7 +171,7 @@ namespace norvaria.tests
 				Assert.That(run.GetValue("NorvaRia"), Is.Not.Null);
 			}
 
-			// Each start mode reopens as saved, and OK on an untouched dialog keeps it.
+			// "at Startup" and "Manually" reopen as saved; the last OK, with "Manually" left as it reopened, keeps it.
 			foreach (int mode in new[] { 1, 2, 2 })
 			{
 				Harness.uiLater(() => Harness.click(MainForm.instance(), "Settings..."));
