@@ -129,8 +129,21 @@ namespace norvaria.tests
 		[Test]
 		public void loginKeepsTokenOnlyWhenAsked()
 		{
-			logIn(loginPanel(), "dj@example.com", "spin1234", true);
+			// Every page the browser loads, the start page and then the song's, loads on the
+			// window thread, not the music watcher's.
+			ITunesAPI.getPlaylistNamed("Skip").PlayFirstTrack();
+			LoginControl panel = loginPanel();
+			AxSHDocVw.AxWebBrowser browser = (AxSHDocVw.AxWebBrowser)typeof(MainForm).GetField("mBrowser", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MainForm.instance());
+			bool elsewhere = false;
+			Harness.ui(() =>
+			{
+				Thread window = Thread.CurrentThread;
+				browser.NavigateComplete2 += (sender, e) => elsewhere |= Thread.CurrentThread != window;
+			});
+			logIn(panel, "dj@example.com", "spin1234", true);
 			Assert.That(showsSpotPanel(), Is.True);
+			Harness.waitFor(() => browser.PageText.Contains("Now playing: Night Drive by Copper Hill"));
+			Assert.That(elsewhere, Is.False);
 			Configuration.test_reinit();
 			Assert.That(Configuration.getString("token"), Is.Not.Empty);
 			Assert.That(LoginModel.doTokenLogin(), Is.True, "the next start logs in by token");

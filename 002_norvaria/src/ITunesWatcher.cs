@@ -59,13 +59,16 @@ namespace norvaria
         protected DateTime lastSuccessfulEventTime = DateTime.MinValue;
 
         /// <summary>
-        /// Becomes the instance and starts the watcher loop on a thread of its own, so the caller
-        /// gets the watcher back at once.
+        /// Becomes the instance, waits until the window thread is free and starts the watcher loop
+        /// on a thread of its own. By then the main window's controls have their handles on the
+        /// window thread (Mono answers InvokeRequired false for a control without one), so the
+        /// first track is shown through that thread.
         /// </summary>
         public ITunesWatcher(MainForm inMainForm)
         {
             mainForm = inMainForm;
             sInstance = this;
+            mainForm.Invoke(new simpleCallback(delegate { }));
             Thread watcherThread = new Thread(new ThreadStart(go));
             watcherThread.Start();
         }
