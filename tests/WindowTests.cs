@@ -44,6 +44,8 @@ namespace norvaria.tests
 			StandIn gone = new StandIn();
 			Harness.freshSettings(gone);
 			Harness.openMainWindow("Skip");
+			// The service goes away once the watcher has reported the song and fetched its spot.
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Night Drive" && ITunesWatcher.instance().testing_getCurrentDownloadedSpot() != null);
 			gone.Dispose();
 			sendFeedback("Nobody hears this");
 			Form alert = Harness.waitForForm("NorvaRia Alert");
