@@ -82,6 +82,10 @@ namespace norvaria.tests
 		public void minimizeRestoreAndCloseFromTheTray()
 		{
 			MainForm form = Harness.openMainWindow("Skip");
+			// As a user does, it waits for the window to show the song: the taskbar form's first
+			// layout (where it is not minimized) would otherwise come after the click and restore
+			// the window.
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Night Drive");
 			Harness.ui(() => Harness.named<Button>(form, "mMinimizeButton").PerformClick());
 			Assert.That(form.Visible, Is.False);
 			ContextMenu tray = null;
