@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
@@ -108,6 +109,35 @@ namespace norvaria.tests
 				Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Morning Light");
 				Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Paper Boats");
 			}
+		}
+
+		[Test]
+		public void serviceGoneAtTrackChangeStillShowsTheSongAndTheMusicGoesOn()
+		{
+			StandIn gone = new StandIn();
+			Harness.freshSettings(gone);
+			Harness.openMainWindow("Skip");
+			Harness.waitFor(() => ITunesWatcher.instance() != null && ITunesWatcher.instance().testing_getCurrentDownloadedSpot() != null
+				&& ITunesWatcher.instance().testing_getCurrentDownloadedSpot().isDownloaded());
+			gone.Dispose();
+			// The spot plays though its played report fails; then the next song's report fails.
+			ITunesAPI.nextTrack();
+			Form alert = Harness.waitForForm("NorvaRia Alert");
+			Assert.That(Logger.spew(), Does.Contain("Major error while attempting to get a spot for the current song"));
+			Harness.click(alert, "OK");
+			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Harbour Lights");
+			Assert.That(playing(), Is.True);
+		}
+
+		[Test]
+		public void spotAddressWithAQueryIsSavedAsItsFileType()
+		{
+			DownloadedSpot spot = new DownloadedSpot(Harness.Server.Base + "/audio/1.wav?from=test", "", "", 1, "", "", 1, "", new string[0]);
+			spot.download(true);
+			spot.waitDownload();
+			Assert.That(spot.isDownloaded(), Is.True);
+			Assert.That(Path.GetExtension(spot.getPath()), Is.EqualTo(".wav"));
+			spot.dealloc();
 		}
 
 		[Test]

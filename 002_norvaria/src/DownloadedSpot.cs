@@ -191,9 +191,10 @@ namespace norvaria
 					sPlayer.PlayFile(mPath);
 					ThreadStart waiter = new ThreadStart(waitPlay);
 					mPlayThread = new Thread(waiter);
+					// Registered before it starts, so its own removeWorker always comes after.
+					MainForm.instance().addWorker(mPlayThread);
 					Logger.log("Starting thread");
 					mPlayThread.Start();
-					MainForm.instance().addWorker(mPlayThread);
 				}
 			}
 		}
@@ -208,7 +209,9 @@ namespace norvaria
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(mURL);
 			request.KeepAlive = false;
 			request.ServicePoint.Expect100Continue = false;
-			string extension = mURL.Substring(mURL.LastIndexOf("."));
+			// Taken from the address's path alone, so a query or a dot in the host name never
+			// reaches the file name.
+			string extension = Path.GetExtension(new Uri(mURL).AbsolutePath);
 			request.Method = "GET";
 			Guid fileGuid = Guid.NewGuid();
 			mPath = Path.GetTempPath() + "spot" + fileGuid.ToString() + extension; 
@@ -233,6 +236,11 @@ namespace norvaria
 			{
 				Logger.log("Caught exception while trying to download a spot: " + e.ToString());
 			}
+			catch (IOException e)
+			{
+				// The connection broke while the body was being read.
+				Logger.log("Caught exception while trying to download a spot: " + e.ToString());
+			}
 			finally
 			{
 				if (responseStream != null)
@@ -240,7 +248,10 @@ namespace norvaria
 					responseStream.Close();
 				}
 				fileWriter.Close();
-				MainForm.instance().removeWorker(Thread.CurrentThread);
+				if (MainForm.instance() != null)
+				{
+					MainForm.instance().removeWorker(Thread.CurrentThread);
+				}
 				// Marked stopped before the music player add, so dealloc() will not abort this
 				// thread while the track is being added.
 				setDownloadStopped(true);
@@ -262,11 +273,12 @@ namespace norvaria
 			fDownloaded = false;
 			ThreadStart work = new ThreadStart(this.doDownload);
 			mDownloadThread = new Thread(work);
-			mDownloadThread.Start();
+			// Registered before it starts, so a download that fails at once is still removed.
 			if (MainForm.instance() != null)
 			{
 				MainForm.instance().addWorker(mDownloadThread);
 			}
+			mDownloadThread.Start();
 		}
 		
 		public void waitDownload()

@@ -321,7 +321,12 @@ namespace norvaria
             if (mCurrentDownloadedSpot != null)
             {
             Logger.log("Sending finished playing event");
-                SpotAPI.PlayedSpot(mCurrentDownloadedSpot.getSpotID());
+                // A failed report is only logged, so the music still resumes.
+                try {
+                    SpotAPI.PlayedSpot(mCurrentDownloadedSpot.getSpotID());
+                } catch (Exception ex) {
+                    Logger.log("Exception while sending the finished playing event: "+ex);
+                }
             }
 
             fPlayingSpot = false;
@@ -418,7 +423,7 @@ namespace norvaria
            
                 //we need a new spot -- download one
                 Logger.log("About to get spot for new track");
-                resp = SpotAPI.NowPlaying(currentTrack);
+                resp = checkForSpot(currentTrack);
 
                     Logger.log("Now playing response received");
 

@@ -46,7 +46,7 @@ namespace norvaria
             // separately, so one can show while the other is blank.
             if(inTrack != null && inTrack.Name != null)
         	{
-				MainForm.instance().setCurrentSongNameAndLink(inTrack.Name, inResponse.song_link);
+				MainForm.instance().setCurrentSongNameAndLink(inTrack.Name, inResponse == null ? null : inResponse.song_link);
             }
             else {
             	MainForm.instance().setCurrentSongNameAndLink("", null);
@@ -54,7 +54,7 @@ namespace norvaria
             
             if(inTrack != null && inTrack.Artist != null)
         	{
-				MainForm.instance().setCurrentArtistNameAndLink(inTrack.Artist, inResponse.artist_link);
+				MainForm.instance().setCurrentArtistNameAndLink(inTrack.Artist, inResponse == null ? null : inResponse.artist_link);
 			}
             else {
             	MainForm.instance().setCurrentArtistNameAndLink("", null);
