@@ -47,8 +47,12 @@ namespace norvaria.tests
 		{
 			Assert.That(ITunesWatcher.instance().isOnHold(), Is.True);
 			Harness.ui(() => Assert.That(Harness.named<ComboBox>(mPod, "mPlaylistPopup").Items, Does.Contain("Short").And.Not.Contain("Short - NorvaRia")));
+			// The worker shows its progress through the window thread.
+			bool offThread = false;
+			Harness.ui(() => Harness.named<Label>(mPod, "mStatusLabel").TextChanged += (s, e) => offThread |= ((Control)s).InvokeRequired);
 			spot("Short");
 			Harness.waitFor(() => status() == "Done. Sync the playlist \"Short - NorvaRia\" to your iPod!");
+			Assert.That(offThread, Is.False);
 			Assert.That(tracks("Short - NorvaRia"), Is.EqualTo(new[] { "Morning Light", "spot", "Paper Boats", "Slow River", "spot" }));
 
 			Harness.ui(() => mPod.activate());
@@ -74,6 +78,16 @@ namespace norvaria.tests
 			Harness.waitFor(() => status().StartsWith("Done."));
 			Assert.That(ITunesAPI.getPlaylistNamed("Skip - NorvaRia"), Is.Not.SameAs(first));
 			Assert.That(ITunesAPI.getPlaylists().Cast<IITPlaylist>().Count(p => p.Name == "Skip - NorvaRia"), Is.EqualTo(1));
+
+			// Without the service the copy stays as it was, and the status says so.
+			IITPlaylist second = ITunesAPI.getPlaylistNamed("Skip - NorvaRia");
+			StandIn gone = new StandIn();
+			gone.Dispose();
+			Configuration.setConfig("serverLoc", gone.Api);
+			spot("Skip");
+			Harness.click(Harness.waitForForm("NorvaRia Alert"), "OK");
+			Harness.waitFor(() => status() == "The playlist could not be spotted. Please try again later.");
+			Assert.That(ITunesAPI.getPlaylistNamed("Skip - NorvaRia"), Is.SameAs(second));
 		}
 
 		[Test]

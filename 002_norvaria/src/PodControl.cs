@@ -33,6 +33,10 @@ namespace norvaria
         /// </summary>
         public static int kMaxPlaylistSize = 100;
 
+        private delegate void stringCallback(string inText);
+        private delegate bool askCallback(string inText);
+        private delegate void simpleCallback();
+
         /// <summary> 
         /// Required designer variable.
         /// </summary>
@@ -316,7 +320,8 @@ namespace norvaria
         }
 		
 		/// <summary>
-		/// Runs on the worker thread. The finally block always re-enables the button and hides the
+		/// Runs on the worker thread and shows its progress through the window thread. A failure
+		/// ends in the status; the finally block always re-enables the button and hides the
 		/// progress bar, even on early return or exception.
 		/// </summary>
 		private void spotPlaylist()
@@ -327,7 +332,7 @@ namespace norvaria
 		    
 			    if (p == null)
 			    {
-				    mStatusLabel.Text = "The selected playlist could not be found!";
+				    setStatus("The selected playlist could not be found!");
 				    return;
 			    }
 		    
@@ -339,22 +344,17 @@ namespace norvaria
 			    // ask the user what happens next
 			    if (redundantPlaylist != null)
 			    {
-				    if (!AlertForm.showWithOKCancelReturnOK("A version of this playlist with spots already exists. If you continue, the playlist \"" + playlistName + "\" will be replaced with a new version."))
+				    if (!(bool)Invoke(new askCallback(AlertForm.showWithOKCancelReturnOK), "A version of this playlist with spots already exists. If you continue, the playlist \"" + playlistName + "\" will be replaced with a new version."))
 					    return;
 			    }
 			    // Over-size playlists are truncated, not rejected; the user may cancel.
 			    if (p.Tracks.Count > kMaxPlaylistSize)
 			    {
-				    if (!AlertForm.showWithOKCancelReturnOK("The selected playlist is too large to spot. If you continue, only the first " + kMaxPlaylistSize + " will be spotted."))
+				    if (!(bool)Invoke(new askCallback(AlertForm.showWithOKCancelReturnOK), "The selected playlist is too large to spot. If you continue, only the first " + kMaxPlaylistSize + " will be spotted."))
 					    return;
 			    }
-			    // Deleting and re-adding moves the copy to the end of the playlist list instead of
-			    // editing it in place.
-			    if (redundantPlaylist != null) // delete and create a new playlist to reposition it in the list
-				    ITunesAPI.deletePlaylist(redundantPlaylist);
-			    redundantPlaylist = ITunesAPI.addPlaylistNamed(playlistName);
-			    mProgressBar.Maximum = p.Tracks.Count > kMaxPlaylistSize ? kMaxPlaylistSize : p.Tracks.Count;
-			    mStatusLabel.Text = "Sending playlist data to NorvaRia";
+			    Invoke(new simpleCallback(delegate { mProgressBar.Maximum = p.Tracks.Count > kMaxPlaylistSize ? kMaxPlaylistSize : p.Tracks.Count; }));
+			    setStatus("Sending playlist data to NorvaRia");
 		        
 		        // assemble the official playlist data structures
 		        
@@ -388,10 +388,15 @@ namespace norvaria
 		        SpotPlaylistResponse response = SpotAPI.SpotPlaylist(data);
 		        Logger.log("api result received");
 
-			    // Anything but a 200 result with spot ids leaves the new playlist empty, yet the
-			    // status still reports done.
+			    // Anything but a 200 result with spot ids leaves an earlier copy as it was; it is
+			    // thrown so that every failure reaches the same status below.
 			    if (response != null && response.result.result_code == 200 && response.spot_ids != null)
 			    {
+				    // Deleting and re-adding moves the copy to the end of the playlist list instead of
+				    // editing it in place.
+				    if (redundantPlaylist != null) // delete and create a new playlist to reposition it in the list
+					    ITunesAPI.deletePlaylist(redundantPlaylist);
+				    redundantPlaylist = ITunesAPI.addPlaylistNamed(playlistName);
 				    // add the songs and download/add the spots as we go
 				    for (int i = 0; i < response.spot_ids.Length; i++)
 				    {
@@ -400,10 +405,12 @@ namespace norvaria
 					    IITTrack track = iTracks[i];
 					    // The cap of 100 matches kMaxPlaylistSize, which bounds the maximum, so
 					    // the value never exceeds it.
-					    if (mProgressBar.Value < 100)
-					        mProgressBar.Value += 1;
+					    Invoke(new simpleCallback(delegate {
+						    if (mProgressBar.Value < 100)
+						        mProgressBar.Value += 1;
+					    }));
 
-					    mStatusLabel.Text = "Looking for spots for \"" + track.Name + "\"";
+					    setStatus("Looking for spots for \"" + track.Name + "\"");
 
 					    // first copy the song into the spot playlist
 					    int spotID = response.spot_ids[i];
@@ -430,15 +437,39 @@ namespace norvaria
 					    }
 				    }
 			    }
+			    else
+			    {
+				    throw new Exception("spot_playlist returned no spots");
+			    }
     			
 			    Logger.log("Done with playlist");
-			    mStatusLabel.Text = "Done. Sync the playlist \"" + playlistName + "\" to your iPod!";
+			    setStatus("Done. Sync the playlist \"" + playlistName + "\" to your iPod!");
+			}
+			catch (Exception e)
+			{
+				Logger.log("Couldn't spot the playlist: " + e.ToString());
+				setStatus("The playlist could not be spotted. Please try again later.");
 			}
 			finally
 			{
-				mCreatedSpottedPlaylistButton.Enabled = true;
-				mProgressBar.Visible = false;
+				Invoke(new simpleCallback(delegate {
+					mCreatedSpottedPlaylistButton.Enabled = true;
+					mProgressBar.Visible = false;
+				}));
 			}
+		}
+
+		/// <summary>
+		/// Any thread can set the status; it re-invokes itself on the window thread.
+		/// </summary>
+		private void setStatus(string inText)
+		{
+			if (mStatusLabel.InvokeRequired)
+			{
+				Invoke(new stringCallback(setStatus), new object[] { inText });
+				return;
+			}
+			mStatusLabel.Text = inText;
 		}
 
 
