@@ -69,9 +69,13 @@ namespace norvaria.tests
 			byte[] take = File.ReadAllBytes(Path.GetTempPath() + "newspot.mp3");
 			Assert.That(take.Length, Is.InRange(44 + 2 * 2 * 22050 * 2, 44 + 3 * 2 * 22050 * 2));
 
+			// The end of the playback reaches the buttons through the window thread.
+			bool offThread = false;
+			Harness.ui(() => Harness.named<Button>(MainForm.instance(), "mPlayButton").EnabledChanged += (s, e) => offThread |= ((Control)s).InvokeRequired);
 			press("mPlayButton");
 			bool playable = false;
 			Harness.waitFor(() => { Harness.ui(() => playable = Harness.named<Button>(MainForm.instance(), "mPlayButton").Enabled); return playable; });
+			Assert.That(offThread, Is.False);
 
 			Harness.click(MainForm.instance(), "Upload");
 			Harness.waitFor(() => !recordPanelOut());
@@ -198,6 +202,7 @@ namespace norvaria.tests
 		[Test]
 		public void settingsCancelDiscardsAndPreferencesLinkOpens()
 		{
+			Configuration.setConfig("input", "Line In");
 			Form settings = openSettings();
 			Harness.expectOpen("http://service.example/preferences");
 			Harness.clickLink(settings, "Edit listening preferences...");
@@ -207,6 +212,7 @@ namespace norvaria.tests
 			Harness.waitFor(() => !settings.Visible);
 			Configuration.test_reinit();
 			Assert.That(Configuration.getBool("playSpotsInITunes", false), Is.False);
+			Assert.That(MainForm.instance().getRecordControl().getRecorder().DeviceLineIndex, Is.EqualTo(0), "the recorder keeps its line");
 		}
 	}
 }

@@ -285,8 +285,8 @@ namespace norvaria
 			Logger.log("Setting up recorder");
 			mRec = new AudioCtl.CAudioRecordClass();
 			mRec.SetCode("YOUR-AUDIOCTL-LICENSE-CODE");
-			// The first device is used when any exist; the loop below only queries device names
-			// and never changes DeviceIndex.
+			// The first device is used when any exist, unless the loop below finds the device
+			// saved in the settings.
 			if (mRec.GetDeviceCount() > 0) {
 				mRec.DeviceIndex = 0;
 			}
@@ -294,7 +294,9 @@ namespace norvaria
 			int cnt = mRec.GetDeviceCount();
 			string deviceName = Configuration.getString("device");
 			for (int i = 0; i<cnt; i++) {
-				mRec.GetDeviceName(i);
+				if (mRec.GetDeviceName(i).Equals(deviceName)) {
+					mRec.DeviceIndex = i;
+				}
 			}
 
 			Logger.log("Starting format: "+mRec.WaveFormatName);
@@ -369,8 +371,8 @@ namespace norvaria
 		private void mStopButton_Click(object sender, System.EventArgs e)
 		{
 			Logger.log("stop button click");
-			// Also reached from the playback thread through play(), so the state flags are changed
-			// under the same lock as play() and the level timer.
+			// Also reached from play() through the window thread once playback ends; the state
+			// flags are changed under the same lock as play() and the level timer.
 			lock(this) {
 				if (isRecording) {
 					mRec.StopRecord();	
@@ -413,7 +415,8 @@ namespace norvaria
 
 		/// <summary>
 		/// Runs on a worker thread and polls every 100 ms until the play time reaches the total
-		/// time, then waits 500 ms before stopping.
+		/// time or Stop ends the playback, then waits 500 ms. A playback that ended on its own is
+		/// then stopped on the window thread, which owns the buttons and timers.
 		/// </summary>
 		private void play()
 		{
@@ -421,11 +424,13 @@ namespace norvaria
 				isPlaying = true;
 			}
 			mPlayer.PlayFile(mFilename);
-			while(mPlayer.GetPlayTime() < mPlayer.GetTotalTime()) {
+			while(isPlaying && mPlayer.GetPlayTime() < mPlayer.GetTotalTime()) {
 				Thread.Sleep(100);
 			}
 			Thread.Sleep(500);
-			mStopButton_Click(null, null);
+			if (isPlaying) {
+				Invoke(new EventHandler(mStopButton_Click), new object[] { null, null });
+			}
 		}
 
 		public bool isArtistRadioChecked() {

@@ -25,10 +25,12 @@ namespace norvaria
 			{
 				
 				// The device list is filled first. Selecting a device fires
-				// mDevicePopup_SelectedIndexChanged, which fills the input list itself.
+				// mDevicePopup_SelectedIndexChanged, which fills the input list itself; only
+				// without a selected device is it filled here.
 				initDevicePopup();
 				
-				initInputPopup();
+				if(mDevicePopup.SelectedIndex < 0)
+					initInputPopup();
 				
 				mPlaySpotsInITunesCheckbox.Checked = Configuration.getBool("playSpotsInITunes", false);
 				
@@ -384,7 +386,6 @@ namespace norvaria
 			{
 				
 				mInputPopup.SelectedIndex = curInput;
-				pRecorder.DeviceLineIndex = curInput;
 				
 			}
 			else if(mInputPopup.Items.Count > 0)
