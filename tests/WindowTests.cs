@@ -79,6 +79,25 @@ namespace norvaria.tests
 		}
 
 		[Test]
+		public void windowShapeLeavesOutEveryListedPixel()
+		{
+			Bitmap image = new Bitmap(3, 1);
+			Region region = System.Drawing.Drawing2D.RegionConvert.RegionFromString(image, "0000,0000 0002,0000");
+			Assert.That(new[] { region.IsVisible(0, 0), region.IsVisible(1, 0), region.IsVisible(2, 0) }, Is.EqualTo(new[] { false, true, false }));
+
+			// The second shape comes from the pixels the first one noted in its file.
+			Color clear = Color.FromArgb(255, 0, 255);
+			image.SetPixel(1, 0, clear);
+			image.SetPixel(2, 0, clear);
+			string noted = Path.Combine(Harness.tempFolder(), "shape");
+			foreach (Region shape in new[] { System.Drawing.Drawing2D.RegionConvert.ConvertFromTransparentBitmap(image, clear, noted),
+				System.Drawing.Drawing2D.RegionConvert.ConvertFromTransparentBitmap(image, clear, noted) })
+			{
+				Assert.That(new[] { shape.IsVisible(0, 0), shape.IsVisible(1, 0), shape.IsVisible(2, 0) }, Is.EqualTo(new[] { true, false, false }));
+			}
+		}
+
+		[Test]
 		public void minimizeRestoreAndCloseFromTheTray()
 		{
 			MainForm form = Harness.openMainWindow("Skip");

@@ -28,10 +28,9 @@ namespace System.Drawing.Drawing2D
 		
 			int i, j;
 
-			// Each entry is "xxxx,yyyy " (10 characters). The loop needs 18 characters left, so
-			// the last entry is read only when at least 8 more characters follow it, and a final
-			// entry at the end of the text is skipped.
-			for(j = 0; (j + 18) <= inRegionDescription.Length; )
+			// Each entry is "xxxx,yyyy " (10 characters); the last one may lack its space, so an
+			// entry is read while its 9 characters are there.
+			for(j = 0; (j + 9) <= inRegionDescription.Length; )
 			{
 				i = Convert.ToInt32(inRegionDescription.Substring(j, 4));
 				j += 5;
@@ -104,8 +103,8 @@ namespace System.Drawing.Drawing2D
 				StreamReader sr = File.OpenText(filename+".txt");
 				string regionText = sr.ReadToEnd();
 				sr.Close();
-				// Same format and the same 18-character tail rule as in RegionFromString.
-				for(j = 0; (j + 18) <= regionText.Length; )
+				// Same format and the same 9-character rule as in RegionFromString.
+				for(j = 0; (j + 9) <= regionText.Length; )
 				{
 					k = Convert.ToInt32(regionText.Substring(j, 4));
 					j += 5;
