@@ -9,7 +9,7 @@ namespace norvaria
 {
 	internal class Configuration
 	{
-		public static string kDefaultServerLoc = "http://client-service.example/client/v2/api";
+		public static string kDefaultServerLoc = "https://client-service.example/client/v2/api";
 		protected static Hashtable sConfig = new Hashtable();
 		protected static bool sInited = false;
 		public static void test_reinit()

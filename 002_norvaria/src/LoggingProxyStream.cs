@@ -34,6 +34,7 @@ namespace norvaria
 		}
 		public override System.IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state)
 		{
+			mMessage += System.Text.Encoding.ASCII.GetString(buffer, offset, count);
 			return mBase.BeginWrite (buffer, offset, count, callback, state);
 		}
 		public override bool CanRead
@@ -77,7 +78,7 @@ namespace norvaria
 		}
 		public override bool Equals (object obj)
 		{
-			return mBase.Equals (obj);
+			return obj == this || mBase.Equals (obj);
 		}
 		public override int GetHashCode()
 		{

@@ -19,7 +19,7 @@ namespace norvaria.NorvaRia
 	{
 		public ClientService()
 		{
-			this.Url = "http://client-service.example/client/v2/api";
+			this.Url = "https://client-service.example/client/v2/api";
 		}
 		[SoapRpcMethod("/v2/api/CheckVersion", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public CheckVersionResponse CheckVersion(string version)
