@@ -322,7 +322,7 @@ namespace norvaria
 		/// <summary>
 		/// Runs on the worker thread and shows its progress through the window thread. A failure
 		/// ends in the status; the finally block always re-enables the button and hides the
-		/// progress bar, even on early return or exception.
+		/// progress bar, even on early return or exception, unless the program is quitting.
 		/// </summary>
 		private void spotPlaylist()
 		{
@@ -448,14 +448,18 @@ namespace norvaria
 			catch (Exception e)
 			{
 				Logger.log("Couldn't spot the playlist: " + e.ToString());
-				setStatus("The playlist could not be spotted. Please try again later.");
+				if (!MainForm.fQuitting)
+					setStatus("The playlist could not be spotted. Please try again later.");
 			}
 			finally
 			{
-				Invoke(new simpleCallback(delegate {
-					mCreatedSpottedPlaylistButton.Enabled = true;
-					mProgressBar.Visible = false;
-				}));
+				if (!MainForm.fQuitting)
+				{
+					Invoke(new simpleCallback(delegate {
+						mCreatedSpottedPlaylistButton.Enabled = true;
+						mProgressBar.Visible = false;
+					}));
+				}
 			}
 		}
 

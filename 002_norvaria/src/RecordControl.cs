@@ -416,8 +416,8 @@ namespace norvaria
 		/// <summary>
 		/// Runs on a worker thread and polls every 100 ms until the play time reaches the total
 		/// time or Stop ends the playback, then waits 500 ms. A playback that ended on its own is
-		/// then stopped on the window thread, which owns the buttons and timers, while the window
-		/// is still open.
+		/// then stopped on the window thread, which owns the buttons and timers, unless the
+		/// program is quitting.
 		/// </summary>
 		private void play()
 		{
@@ -429,7 +429,7 @@ namespace norvaria
 				Thread.Sleep(100);
 			}
 			Thread.Sleep(500);
-			if (isPlaying && IsHandleCreated) {
+			if (isPlaying && !MainForm.fQuitting) {
 				Invoke(new EventHandler(mStopButton_Click), new object[] { null, null });
 			}
 		}
