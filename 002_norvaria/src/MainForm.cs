@@ -1083,8 +1083,8 @@ namespace norvaria {
 
 	    mCurrentSongLinkLabel.Text = "Playing Spot:";
 	    mCurrentArtistLinkLabel.Text = "DJ:";
-	    mCurrentSongLink.Text = inLastSpotName.Replace("&", "&&");
-	    mCurrentArtistLink.Text = inLastDJName.Replace("&", "&&");
+	    mCurrentSongLink.Text = (inLastSpotName ?? "").Replace("&", "&&");
+	    mCurrentArtistLink.Text = (inLastDJName ?? "").Replace("&", "&&");
 	    mCurrentSongLink.Enabled = true;
 	    mCurrentArtistLink.Enabled = true;
 	    mCurrentSongLink.LinkBehavior = LinkBehavior.SystemDefault;
