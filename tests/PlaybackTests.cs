@@ -28,6 +28,15 @@ namespace norvaria.tests
 			return ITunesAPI.getPlayerState() == iTunesLib.ITPlayerState.ITPlayerStatePlaying;
 		}
 
+		/// <summary>
+		/// The watcher holds the spot for the song now playing, downloaded.
+		/// </summary>
+		private static bool spotDownloaded()
+		{
+			return ITunesWatcher.instance() != null && ITunesWatcher.instance().testing_getCurrentDownloadedSpot() != null
+				&& ITunesWatcher.instance().testing_getCurrentDownloadedSpot().isDownloaded();
+		}
+
 		[Test]
 		public void nowPlayingShowsSongArtistPageAndLinks()
 		{
@@ -64,16 +73,14 @@ namespace norvaria.tests
 		public void skipStopsSpotAndOnlyAlwaysPlaySpotSurvivesASkippedSong()
 		{
 			Harness.openMainWindow("Skip");
-			Harness.waitFor(() => ITunesWatcher.instance() != null && ITunesWatcher.instance().testing_getCurrentDownloadedSpot() != null
-				&& ITunesWatcher.instance().testing_getCurrentDownloadedSpot().isDownloaded());
+			Harness.waitFor(spotDownloaded);
 			ITunesAPI.nextTrack();
 			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Road songs at night");
 			Harness.click(MainForm.instance(), "Skip this spot");
 			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Harbour Lights");
 			Assert.That(playing(), Is.True);
 
-			Harness.waitFor(() => ITunesWatcher.instance().testing_getCurrentDownloadedSpot() != null
-				&& ITunesWatcher.instance().testing_getCurrentDownloadedSpot().isDownloaded());
+			Harness.waitFor(spotDownloaded);
 			ITunesAPI.nextTrack();
 			Harness.waitFor(() => Harness.text("mCurrentSongLink") == "Quiet Road");
 			Thread.Sleep(1500);
@@ -117,8 +124,7 @@ namespace norvaria.tests
 			StandIn gone = new StandIn();
 			Harness.freshSettings(gone);
 			Harness.openMainWindow("Skip");
-			Harness.waitFor(() => ITunesWatcher.instance() != null && ITunesWatcher.instance().testing_getCurrentDownloadedSpot() != null
-				&& ITunesWatcher.instance().testing_getCurrentDownloadedSpot().isDownloaded());
+			Harness.waitFor(spotDownloaded);
 			gone.Dispose();
 			// The spot plays though its played report fails; then the next song's report fails.
 			ITunesAPI.nextTrack();
