@@ -4,11 +4,11 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 port="${1:-8765}"
-dotnet build 002_norvaria/norvaria.csproj -v q -nologo >/dev/null
+dotnet build norvaria/norvaria.csproj -v q -nologo >/dev/null
 python3 stubs/server/server.py --port "$port" --state stubs/server/state &
 server=$!
 trap 'kill $server' EXIT
 sleep 1
-run=(mono 002_norvaria/bin/Debug/net48/norvaria.exe serverLoc "http://127.0.0.1:$port/client/v2/api")
+run=(mono norvaria/bin/Debug/net48/norvaria.exe serverLoc "http://127.0.0.1:$port/client/v2/api")
 if [ -z "${DISPLAY:-}" ]; then run=(xvfb-run -a "${run[@]}"); fi
 "${run[@]}"
