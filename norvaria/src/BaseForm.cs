@@ -22,22 +22,22 @@ namespace norvaria
 		}
 		public virtual void setPosition()
 		{
-			int num = Configuration.getInt(base.Name + ".X");
-			int num2 = Configuration.getInt(base.Name + ".Y");
-			int num3 = Configuration.getInt(base.Name + ".W");
-			int num4 = Configuration.getInt(base.Name + ".H");
-			if (num >= 0 || num2 >= 0)
+			int x = Configuration.getInt(base.Name + ".X");
+			int y = Configuration.getInt(base.Name + ".Y");
+			int width = Configuration.getInt(base.Name + ".W");
+			int height = Configuration.getInt(base.Name + ".H");
+			if (x >= 0 || y >= 0)
 			{
 				base.StartPosition = FormStartPosition.Manual;
-				base.Location = new Point(num, num2);
+				base.Location = new Point(x, y);
 			}
-			if (num3 > 0)
+			if (width > 0)
 			{
-				base.Width = num3;
+				base.Width = width;
 			}
-			if (num4 > 0)
+			if (height > 0)
 			{
-				base.Height = num4;
+				base.Height = height;
 			}
 		}
 		public void savePosition()

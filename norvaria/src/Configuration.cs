@@ -43,12 +43,12 @@ namespace norvaria
 		}
 		public static string getString(string inKey, string inDefault)
 		{
-			string @string = Configuration.getString(inKey);
-			if (@string.Equals(""))
+			string value = Configuration.getString(inKey);
+			if (value.Equals(""))
 			{
 				return inDefault;
 			}
-			return @string;
+			return value;
 		}
 		public static string getString(string inKey)
 		{
@@ -95,8 +95,8 @@ namespace norvaria
 		}
 		public static bool getBool(string inKey, bool inDefault)
 		{
-			string @string = Configuration.getString(inKey);
-			if (@string.Equals(""))
+			string value = Configuration.getString(inKey);
+			if (value.Equals(""))
 			{
 				return inDefault;
 			}
@@ -118,8 +118,8 @@ namespace norvaria
 		}
 		public static int getInt(string inKey, int inDefault)
 		{
-			string @string = Configuration.getString(inKey);
-			if (@string.Equals(""))
+			string value = Configuration.getString(inKey);
+			if (value.Equals(""))
 			{
 				return inDefault;
 			}

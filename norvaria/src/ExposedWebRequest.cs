@@ -214,27 +214,27 @@ namespace norvaria
 		/// </summary>
 		public override System.IO.Stream GetResponseStream()
 		{
-			System.IO.Stream read = mBase.GetResponseStream();
-			MemoryStream inStream = new MemoryStream();
+			System.IO.Stream responseStream = mBase.GetResponseStream();
+			MemoryStream bodyStream = new MemoryStream();
 			byte[] buffer = new byte[1024];
 			int readCount;
 			do
 			{
-				readCount = read.Read(buffer, 0, 1024);
+				readCount = responseStream.Read(buffer, 0, 1024);
 				// The last pass writes zero bytes when Read returns 0, which does nothing, so the
 				// do-while needs no extra check.
-				inStream.Write(buffer, 0, readCount);
+				bodyStream.Write(buffer, 0, readCount);
 			} while (readCount > 0);
-			read.Close();
+			responseStream.Close();
 			mBase.Close();
-			StreamReader reader = new StreamReader(inStream);
+			StreamReader reader = new StreamReader(bodyStream);
 			// Rewound before reading for the log, then again below so the caller reads from the
 			// first byte.
-			inStream.Seek(0, 0);
-			string write = reader.ReadToEnd();
-			Logger.log(write);
-			inStream.Seek(0, 0);
-			return inStream;
+			bodyStream.Seek(0, 0);
+			string body = reader.ReadToEnd();
+			Logger.log(body);
+			bodyStream.Seek(0, 0);
+			return bodyStream;
 		}
 
 		/// <summary>

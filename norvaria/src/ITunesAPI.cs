@@ -24,7 +24,7 @@ namespace norvaria
 	/// </summary>
 	public class ITunesAPI
 	{
-		protected static iTunesApp mTunes = null;
+		protected static iTunesApp sTunes = null;
 		protected static int kMaxITunesAttempts = 5;
 		
 		private static IITUserPlaylist norvariaList = null;
@@ -42,9 +42,9 @@ namespace norvaria
 		
 		public static iTunesApp getTunes()
 		{
-			if (mTunes != null)
+			if (sTunes != null)
 			{
-				return mTunes;
+				return sTunes;
 			}
 			
 			// Two tries at creating the COM object; any exception counts as a failed try.
@@ -54,8 +54,8 @@ namespace norvaria
 				{
 					Logger.log("Loading iTunes lib: " + whichAttempt);
 					// This command may take a minute.  So be it.
-					mTunes = new iTunesAppClass();
-					return mTunes;
+					sTunes = new iTunesAppClass();
+					return sTunes;
 				}
 				catch (COMException e)
 				{
@@ -93,12 +93,12 @@ namespace norvaria
 		
 		public static void quit()
 		{
-			if (mTunes != null)
+			if (sTunes != null)
 			{
 				try
 				{
-					mTunes.Quit();
-					mTunes = null;
+					sTunes.Quit();
+					sTunes = null;
 				}
 				catch (Exception e)
 				{
@@ -263,11 +263,11 @@ namespace norvaria
 		public static string getVersion()
 		{
 			// Never creates the connection; used for reporting, so errors come back as text.
-			if (mTunes != null)
+			if (sTunes != null)
 			{
 				try
 				{
-					return mTunes.Version;
+					return sTunes.Version;
 				}
 				catch (Exception e)
 				{
@@ -649,14 +649,14 @@ namespace norvaria
 					{
 						Logger.log("iTunes is running");
 						
-						// Replaces mTunes with a new COM object only when the process exists; if
+						// Replaces sTunes with a new COM object only when the process exists; if
 						// none runs this returns false with no launch.
 						iTunesApp iTunes = new iTunesAppClass();
 							
 						if (iTunes != null)
 						{
 							Logger.log("iTunes connection successfully reestablished");
-							mTunes = iTunes;
+							sTunes = iTunes;
 						}
 					}
 					else

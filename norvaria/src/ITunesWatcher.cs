@@ -36,7 +36,7 @@ namespace norvaria
         protected string mLastSpotLink;
         protected string mLastSpotPage;
 
-        protected String gSpotFileName;
+        protected String mSpotFileName;
 
 
         protected bool fWatchingClosely = false;
@@ -498,8 +498,8 @@ namespace norvaria
 
         public void deleteCurrentSpot()
         {
-            if (File.Exists(gSpotFileName))
-                File.Delete(gSpotFileName);
+            if (File.Exists(mSpotFileName))
+                File.Delete(mSpotFileName);
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace norvaria
 	{
 		protected static string sLock = "";
 	
-		protected static bool mIsLoggedOut = true;
+		protected static bool sIsLoggedOut = true;
 	
 		public LoginModel()
 		{		
@@ -168,7 +168,7 @@ namespace norvaria
         {
 			lock(sLock)
 			{
-				mIsLoggedOut = inVal;
+				sIsLoggedOut = inVal;
 			}
         }
         
@@ -177,7 +177,7 @@ namespace norvaria
 			bool val;
 			lock(sLock)
 			{
-				val = mIsLoggedOut;
+				val = sIsLoggedOut;
 			}
 			return val;
         }

@@ -45,8 +45,8 @@ namespace norvaria {
 
 	private delegate void stringCallback(string text);
 	private delegate void twoStringCallback(string str1, string str2);
-	private delegate void showSpotPanelCallback(string inArg1, string inArg2, int inArg3,
-	    string inArg4, string inArg5, string inArg7);
+	private delegate void showSpotPanelCallback(string inLastSpotName, string inLastDJName, int inLastSpotID,
+	    string inSpotPage, string inSpotLink, string inDJLink);
 	private delegate void simpleCallback();
 
 	private System.Drawing.Point mMouseOffset;		// the offset from the click point to the window origin.

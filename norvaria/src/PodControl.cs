@@ -339,10 +339,10 @@ namespace norvaria
 			    // The target name is derived, so re-spotting the same source always finds and
 			    // replaces the previous copy.
 			    string playlistName = mSelectedPlaylist + kSpotSuffix;
-			    IITPlaylist redundantPlaylist = ITunesAPI.getPlaylistNamed(playlistName);
+			    IITPlaylist spottedPlaylist = ITunesAPI.getPlaylistNamed(playlistName);
 		    
 			    // ask the user what happens next
-			    if (redundantPlaylist != null)
+			    if (spottedPlaylist != null)
 			    {
 				    if (!(bool)Invoke(new askCallback(AlertForm.showWithOKCancelReturnOK), "A version of this playlist with spots already exists. If you continue, the playlist \"" + playlistName + "\" will be replaced with a new version."))
 					    return;
@@ -394,9 +394,9 @@ namespace norvaria
 			    {
 				    // Deleting and re-adding moves the copy to the end of the playlist list instead of
 				    // editing it in place.
-				    if (redundantPlaylist != null) // delete and create a new playlist to reposition it in the list
-					    ITunesAPI.deletePlaylist(redundantPlaylist);
-				    redundantPlaylist = ITunesAPI.addPlaylistNamed(playlistName);
+				    if (spottedPlaylist != null) // delete and create a new playlist to reposition it in the list
+					    ITunesAPI.deletePlaylist(spottedPlaylist);
+				    spottedPlaylist = ITunesAPI.addPlaylistNamed(playlistName);
 				    // add the songs and download/add the spots as we go
 				    for (int i = 0; i < response.spot_ids.Length; i++)
 				    {
@@ -417,7 +417,7 @@ namespace norvaria
 	                    // The COM AddTrack takes a ref object, so the track is boxed into a local
 	                    // first.
 	                    object wrapped_track = track;
-					    ((IITUserPlaylist)redundantPlaylist).AddTrack(ref wrapped_track);
+					    ((IITUserPlaylist)spottedPlaylist).AddTrack(ref wrapped_track);
 					    
 					    // A spot id of -1 means no spot; the song is still copied, just with
 					    // nothing after it.
@@ -433,7 +433,7 @@ namespace norvaria
 						    downloadedSpot.waitDownload();
 
 						    // must be done on this thread (is that a deadlock risk?)
-						    ((IITUserPlaylist)redundantPlaylist).AddFile(downloadedSpot.getPath());
+						    ((IITUserPlaylist)spottedPlaylist).AddFile(downloadedSpot.getPath());
 					    }
 				    }
 			    }

@@ -85,7 +85,7 @@ namespace norvaria
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(SettingsForm));
 			this.mInputPopup = new System.Windows.Forms.ComboBox();
 			this.mDevicePopup = new System.Windows.Forms.ComboBox();
-			this.mTimeElapsedLabel = new System.Windows.Forms.Label();
+			this.mDeviceLabel = new System.Windows.Forms.Label();
 			this.label1 = new System.Windows.Forms.Label();
 			this.mPlaySpotsInITunesCheckbox = new System.Windows.Forms.CheckBox();
 			this.mOKButton = new System.Windows.Forms.Button();
@@ -113,15 +113,15 @@ namespace norvaria
 			this.mDevicePopup.TabIndex = 18;
 			this.mDevicePopup.SelectedIndexChanged += new System.EventHandler(this.mDevicePopup_SelectedIndexChanged);
 			// 
-			// mTimeElapsedLabel
+			// mDeviceLabel
 			// 
-			this.mTimeElapsedLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World, ((System.Byte)(0)));
-			this.mTimeElapsedLabel.Location = new System.Drawing.Point(24, 24);
-			this.mTimeElapsedLabel.Name = "mTimeElapsedLabel";
-			this.mTimeElapsedLabel.Size = new System.Drawing.Size(80, 24);
-			this.mTimeElapsedLabel.TabIndex = 25;
-			this.mTimeElapsedLabel.Text = "Audio Device:";
-			this.mTimeElapsedLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+			this.mDeviceLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World, ((System.Byte)(0)));
+			this.mDeviceLabel.Location = new System.Drawing.Point(24, 24);
+			this.mDeviceLabel.Name = "mDeviceLabel";
+			this.mDeviceLabel.Size = new System.Drawing.Size(80, 24);
+			this.mDeviceLabel.TabIndex = 25;
+			this.mDeviceLabel.Text = "Audio Device:";
+			this.mDeviceLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 			// 
 			// label1
 			// 
@@ -215,7 +215,7 @@ namespace norvaria
 			this.Controls.Add(this.mOKButton);
 			this.Controls.Add(this.mPlaySpotsInITunesCheckbox);
 			this.Controls.Add(this.label1);
-			this.Controls.Add(this.mTimeElapsedLabel);
+			this.Controls.Add(this.mDeviceLabel);
 			this.Controls.Add(this.mInputPopup);
 			this.Controls.Add(this.mDevicePopup);
 			this.Controls.Add(this.Microphone);
@@ -422,7 +422,7 @@ namespace norvaria
 		private System.Windows.Forms.ComboBox mInputPopup;
 		
 		private System.Windows.Forms.ComboBox mDevicePopup;
-		private System.Windows.Forms.Label mTimeElapsedLabel;
+		private System.Windows.Forms.Label mDeviceLabel;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Button mOKButton;
 		private System.Windows.Forms.CheckBox mPlaySpotsInITunesCheckbox;

@@ -339,10 +339,10 @@ namespace norvaria
 
 			// Reads the recording from newspot.mp3 in the temp folder. A missing file throws to
 			// the caller, since only SOAP faults are caught below.
-			FileStream theM4AFile = new FileStream(Path.GetTempPath() + "newspot.mp3", FileMode.Open);
-			byte[] mybytes = new byte[theM4AFile.Length];
-			theM4AFile.Read( mybytes , 0 ,  (Int32)theM4AFile.Length);
-			theM4AFile.Close();
+			FileStream theSpotFile = new FileStream(Path.GetTempPath() + "newspot.mp3", FileMode.Open);
+			byte[] mybytes = new byte[theSpotFile.Length];
+			theSpotFile.Read( mybytes , 0 ,  (Int32)theSpotFile.Length);
+			theSpotFile.Close();
 			Spot.audio = mybytes;
 
 			try{

@@ -24,11 +24,11 @@ namespace norvaria.NorvaRia
 		[SoapRpcMethod("/v2/api/CheckVersion", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public CheckVersionResponse CheckVersion(string version)
 		{
-			object[] objArray1 = this.Invoke("CheckVersion", new object[]
+			object[] results = this.Invoke("CheckVersion", new object[]
 	{
 		version
 	});
-			return (CheckVersionResponse)objArray1[0];
+			return (CheckVersionResponse)results[0];
 		}
 		public IAsyncResult BeginCheckVersion(string version, AsyncCallback callback, object asyncState)
 		{
@@ -39,18 +39,18 @@ namespace norvaria.NorvaRia
 		}
 		public CheckVersionResponse EndCheckVersion(IAsyncResult asyncResult)
 		{
-			object[] objArray1 = this.EndInvoke(asyncResult);
-			return (CheckVersionResponse)objArray1[0];
+			object[] results = this.EndInvoke(asyncResult);
+			return (CheckVersionResponse)results[0];
 		}
 		[SoapRpcMethod("/v2/api/SpotPlaylist", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public SpotPlaylistResponse SpotPlaylist(UserToken token, PlaylistInfo playlist)
 		{
-			object[] objArray1 = this.Invoke("SpotPlaylist", new object[]
+			object[] results = this.Invoke("SpotPlaylist", new object[]
 	{
 		token,
 		playlist
 	});
-			return (SpotPlaylistResponse)objArray1[0];
+			return (SpotPlaylistResponse)results[0];
 		}
 		public IAsyncResult BeginSpotPlaylist(UserToken token, PlaylistInfo playlist, AsyncCallback callback, object asyncState)
 		{
@@ -62,14 +62,14 @@ namespace norvaria.NorvaRia
 		}
 		public SpotPlaylistResponse EndSpotPlaylist(IAsyncResult asyncResult)
 		{
-			object[] objArray1 = this.EndInvoke(asyncResult);
-			return (SpotPlaylistResponse)objArray1[0];
+			object[] results = this.EndInvoke(asyncResult);
+			return (SpotPlaylistResponse)results[0];
 		}
 		[SoapRpcMethod("/v2/api/GetFeedbackUrl", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public GetFeedbackURLResponse GetFeedbackUrl()
 		{
-			object[] objArray1 = this.Invoke("GetFeedbackUrl", new object[0]);
-			return (GetFeedbackURLResponse)objArray1[0];
+			object[] results = this.Invoke("GetFeedbackUrl", new object[0]);
+			return (GetFeedbackURLResponse)results[0];
 		}
 		public IAsyncResult BeginGetFeedbackUrl(AsyncCallback callback, object asyncState)
 		{
@@ -77,18 +77,18 @@ namespace norvaria.NorvaRia
 		}
 		public GetFeedbackURLResponse EndGetFeedbackUrl(IAsyncResult asyncResult)
 		{
-			object[] objArray1 = this.EndInvoke(asyncResult);
-			return (GetFeedbackURLResponse)objArray1[0];
+			object[] results = this.EndInvoke(asyncResult);
+			return (GetFeedbackURLResponse)results[0];
 		}
 		[SoapRpcMethod("/v2/api/NowPlaying", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public NowPlayingResponse NowPlaying(UserToken token, SongInfo song)
 		{
-			object[] objArray1 = this.Invoke("NowPlaying", new object[]
+			object[] results = this.Invoke("NowPlaying", new object[]
 	{
 		token,
 		song
 	});
-			return (NowPlayingResponse)objArray1[0];
+			return (NowPlayingResponse)results[0];
 		}
 		public IAsyncResult BeginNowPlaying(UserToken token, SongInfo song, AsyncCallback callback, object asyncState)
 		{
@@ -100,18 +100,18 @@ namespace norvaria.NorvaRia
 		}
 		public NowPlayingResponse EndNowPlaying(IAsyncResult asyncResult)
 		{
-			object[] objArray1 = this.EndInvoke(asyncResult);
-			return (NowPlayingResponse)objArray1[0];
+			object[] results = this.EndInvoke(asyncResult);
+			return (NowPlayingResponse)results[0];
 		}
 		[SoapRpcMethod("/v2/api/GetSpot", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public GetSpotResponse GetSpot(UserToken token, int spot)
 		{
-			object[] objArray1 = this.Invoke("GetSpot", new object[]
+			object[] results = this.Invoke("GetSpot", new object[]
 	{
 		token,
 		spot
 	});
-			return (GetSpotResponse)objArray1[0];
+			return (GetSpotResponse)results[0];
 		}
 		public IAsyncResult BeginGetSpot(UserToken token, int spot, AsyncCallback callback, object asyncState)
 		{
@@ -123,18 +123,18 @@ namespace norvaria.NorvaRia
 		}
 		public GetSpotResponse EndGetSpot(IAsyncResult asyncResult)
 		{
-			object[] objArray1 = this.EndInvoke(asyncResult);
-			return (GetSpotResponse)objArray1[0];
+			object[] results = this.EndInvoke(asyncResult);
+			return (GetSpotResponse)results[0];
 		}
 		[SoapRpcMethod("/v2/api/PlayedSpot", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public Result PlayedSpot(UserToken token, int spot)
 		{
-			object[] objArray1 = this.Invoke("PlayedSpot", new object[]
+			object[] results = this.Invoke("PlayedSpot", new object[]
 	{
 		token,
 		spot
 	});
-			return (Result)objArray1[0];
+			return (Result)results[0];
 		}
 		public IAsyncResult BeginPlayedSpot(UserToken token, int spot, AsyncCallback callback, object asyncState)
 		{
@@ -146,14 +146,14 @@ namespace norvaria.NorvaRia
 		}
 		public Result EndPlayedSpot(IAsyncResult asyncResult)
 		{
-			object[] objArray1 = this.EndInvoke(asyncResult);
-			return (Result)objArray1[0];
+			object[] results = this.EndInvoke(asyncResult);
+			return (Result)results[0];
 		}
 		[SoapRpcMethod("/v2/api/GetForgotPasswordUrl", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public StringResponse GetForgotPasswordUrl()
 		{
-			object[] objArray1 = this.Invoke("GetForgotPasswordUrl", new object[0]);
-			return (StringResponse)objArray1[0];
+			object[] results = this.Invoke("GetForgotPasswordUrl", new object[0]);
+			return (StringResponse)results[0];
 		}
 		public IAsyncResult BeginGetForgotPasswordUrl(AsyncCallback callback, object asyncState)
 		{
@@ -161,18 +161,18 @@ namespace norvaria.NorvaRia
 		}
 		public StringResponse EndGetForgotPasswordUrl(IAsyncResult asyncResult)
 		{
-			object[] objArray1 = this.EndInvoke(asyncResult);
-			return (StringResponse)objArray1[0];
+			object[] results = this.EndInvoke(asyncResult);
+			return (StringResponse)results[0];
 		}
 		[SoapRpcMethod("/v2/api/Login", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public LoginResponse Login(string username, string password)
 		{
-			object[] objArray1 = this.Invoke("Login", new object[]
+			object[] results = this.Invoke("Login", new object[]
 	{
 		username,
 		password
 	});
-			return (LoginResponse)objArray1[0];
+			return (LoginResponse)results[0];
 		}
 		public IAsyncResult BeginLogin(string username, string password, AsyncCallback callback, object asyncState)
 		{
@@ -184,18 +184,18 @@ namespace norvaria.NorvaRia
 		}
 		public LoginResponse EndLogin(IAsyncResult asyncResult)
 		{
-			object[] objArray1 = this.EndInvoke(asyncResult);
-			return (LoginResponse)objArray1[0];
+			object[] results = this.EndInvoke(asyncResult);
+			return (LoginResponse)results[0];
 		}
 		[SoapRpcMethod("/v2/api/UploadSpot", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public Result UploadSpot(UserToken token, NewSpot new_spot)
 		{
-			object[] objArray1 = this.Invoke("UploadSpot", new object[]
+			object[] results = this.Invoke("UploadSpot", new object[]
 	{
 		token,
 		new_spot
 	});
-			return (Result)objArray1[0];
+			return (Result)results[0];
 		}
 		public IAsyncResult BeginUploadSpot(UserToken token, NewSpot new_spot, AsyncCallback callback, object asyncState)
 		{
@@ -207,17 +207,17 @@ namespace norvaria.NorvaRia
 		}
 		public Result EndUploadSpot(IAsyncResult asyncResult)
 		{
-			object[] objArray1 = this.EndInvoke(asyncResult);
-			return (Result)objArray1[0];
+			object[] results = this.EndInvoke(asyncResult);
+			return (Result)results[0];
 		}
 		[SoapRpcMethod("/v2/api/LoginViaToken", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public LoginResponse LoginViaToken(UserToken token)
 		{
-			object[] objArray1 = this.Invoke("LoginViaToken", new object[]
+			object[] results = this.Invoke("LoginViaToken", new object[]
 	{
 		token
 	});
-			return (LoginResponse)objArray1[0];
+			return (LoginResponse)results[0];
 		}
 		public IAsyncResult BeginLoginViaToken(UserToken token, AsyncCallback callback, object asyncState)
 		{
@@ -228,17 +228,17 @@ namespace norvaria.NorvaRia
 		}
 		public LoginResponse EndLoginViaToken(IAsyncResult asyncResult)
 		{
-			object[] objArray1 = this.EndInvoke(asyncResult);
-			return (LoginResponse)objArray1[0];
+			object[] results = this.EndInvoke(asyncResult);
+			return (LoginResponse)results[0];
 		}
 		[SoapRpcMethod("/v2/api/Logout", RequestNamespace="urn:ActionWebService", ResponseNamespace="urn:ActionWebService")][return: SoapElement("return")]
 		public bool Logout(UserToken token)
 		{
-			object[] objArray1 = this.Invoke("Logout", new object[]
+			object[] results = this.Invoke("Logout", new object[]
 	{
 		token
 	});
-			return (bool)objArray1[0];
+			return (bool)results[0];
 		}
 		public IAsyncResult BeginLogout(UserToken token, AsyncCallback callback, object asyncState)
 		{
@@ -249,8 +249,8 @@ namespace norvaria.NorvaRia
 		}
 		public bool EndLogout(IAsyncResult asyncResult)
 		{
-			object[] objArray1 = this.EndInvoke(asyncResult);
-			return (bool)objArray1[0];
+			object[] results = this.EndInvoke(asyncResult);
+			return (bool)results[0];
 		}
 	}
 }
