@@ -242,8 +242,7 @@ namespace norvaria
 			{
 				try
 				{
-					int result = getTunes().SoundVolume;
-					return result;
+					return getTunes().SoundVolume;
 				}
 				catch (Exception)
 				{
@@ -286,8 +285,7 @@ namespace norvaria
 			{
 				try
 				{
-					IITPlaylistCollection result = getTunes().LibrarySource.Playlists;
-					return result;
+					return getTunes().LibrarySource.Playlists;
 				}
 				catch (Exception)
 				{
@@ -420,8 +418,7 @@ namespace norvaria
 			{
 				try
 				{
-					IITUserPlaylist newPl = (IITUserPlaylist)getTunes().CreatePlaylist(inName);
-					return newPl;
+					return getTunes().CreatePlaylist(inName);
 				}
 				catch (Exception)
 				{

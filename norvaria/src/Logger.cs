@@ -95,7 +95,6 @@ namespace norvaria {
         public static String[] getAllMessages() {
             String[] ret;
             lock (sLock) {
-                ret = new String[Logger.kMaxMessages];
                 // Hands out the live array itself, not a copy, so callers see later writes.
                 ret = sMessages;
             }

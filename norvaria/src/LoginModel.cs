@@ -30,7 +30,6 @@ namespace norvaria
 				catch(System.Exception exc)
 				{
 					Logger.log("Caught exception while logging in via token: "+exc.Message);
-					response = null;
 				}
 				
 				if(response != null)
@@ -126,8 +125,7 @@ namespace norvaria
         
 		public static bool loginAnonymously()
 		{
-            bool didLogon = false;	
-            didLogon = doAnonymousTokenLogin();
+            bool didLogon = doAnonymousTokenLogin();
             if(!didLogon) {
               // Empty credentials are passed as the fallback anonymous login. Passing true keeps
               // the token that comes back.

@@ -202,8 +202,7 @@ namespace norvaria {
 	/// </summary>
 	public void addWorker(Thread inThread)
 	{
-	    String junk = "";
-	    workerThreads.Add(inThread, junk);
+	    workerThreads.Add(inThread, "");
 	}
 
 	public void removeWorker(Thread inThread)
@@ -849,7 +848,7 @@ namespace norvaria {
 	/// </summary>
 	private void MainForm_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 	{
-	    if ((int) e.Button == (int) MouseButtons.Left)
+	    if (e.Button == MouseButtons.Left)
 	    {
 		System.Drawing.Point p = Control.MousePosition;
 		p.Offset(mMouseOffset.X, mMouseOffset.Y);

@@ -306,7 +306,7 @@ namespace norvaria
 					pK = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
 					if(pK != null)
 					{
-						pK.SetValue("NorvaRia", System.Windows.Forms.Application.ExecutablePath.ToString());
+						pK.SetValue("NorvaRia", System.Windows.Forms.Application.ExecutablePath);
 						pK.Close();
 					}
 				break;

@@ -204,8 +204,7 @@ namespace norvaria
 			sTestingWasPlayedSpotCalled = true;
 			
 			SpotService Srv = new SpotService();
-			NorvaRia.Result spotResult = Srv.PlayedSpot(sToken, spotID);
-			return spotResult;
+			return Srv.PlayedSpot(sToken, spotID);
 		}
 		
 		public static NorvaRia.SpotPlaylistResponse SpotPlaylist(NorvaRia.PlaylistInfo playlist)
@@ -373,7 +372,7 @@ namespace norvaria
 				}
 				// A null result or a code other than 200 is thrown so every failure reaches the
 				// same alert below.
-				NorvaRia.Result result = (NorvaRia.Result)Srv.EndUploadSpot(ar);
+				NorvaRia.Result result = Srv.EndUploadSpot(ar);
 				if(result == null)
 				{
 					Logger.log("doneUpload: result was null");
