@@ -224,7 +224,7 @@ namespace norvaria
 				byte[] recvBuffer = new byte[4096];
 				Logger.log("Writing file");
 				int count;
-				while ((count = responseStream.Read(recvBuffer, 0, 4096)) > 0)
+				while ((count = responseStream.Read(recvBuffer, 0, recvBuffer.Length)) > 0)
 				{
 					fileWriter.Write(recvBuffer, 0, count);	
 				}

@@ -220,7 +220,7 @@ namespace norvaria
 			int readCount;
 			do
 			{
-				readCount = responseStream.Read(buffer, 0, 1024);
+				readCount = responseStream.Read(buffer, 0, buffer.Length);
 				// The last pass writes zero bytes when Read returns 0, which does nothing, so the
 				// do-while needs no extra check.
 				bodyStream.Write(buffer, 0, readCount);
@@ -230,10 +230,10 @@ namespace norvaria
 			StreamReader reader = new StreamReader(bodyStream);
 			// Rewound before reading for the log, then again below so the caller reads from the
 			// first byte.
-			bodyStream.Seek(0, 0);
+			bodyStream.Seek(0, SeekOrigin.Begin);
 			string body = reader.ReadToEnd();
 			Logger.log(body);
-			bodyStream.Seek(0, 0);
+			bodyStream.Seek(0, SeekOrigin.Begin);
 			return bodyStream;
 		}
 

@@ -79,7 +79,7 @@ namespace norvaria
 			
 			// Polls once a second for up to 10 seconds; returning early or giving up both fall
 			// through with no error.
-			for (int sec = 0; sec < 10; sec++)
+			for (int sec = 0; sec < kMaxWaitSeconds; sec++)
 			{
 				Thread.Sleep(1000);
 				if (iTunesIsRunning())
@@ -680,7 +680,7 @@ namespace norvaria
 		{
 			// Five tries 100 ms apart on top of play()'s own retry; a final failure is only
 			// logged.
-			for (int whichAttempt = 0; whichAttempt < 5; whichAttempt++)
+			for (int whichAttempt = 0; whichAttempt < kMaxITunesAttempts; whichAttempt++)
 			{
 				try
 				{

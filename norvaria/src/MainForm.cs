@@ -267,7 +267,7 @@ namespace norvaria {
 
 		return response.StatusCode;
 	    } else {
-		return (System.Net.HttpStatusCode) 400;
+		return System.Net.HttpStatusCode.BadRequest;
 	    }
 	}
 
@@ -294,7 +294,7 @@ namespace norvaria {
 	    finally
 	    {
 		mBrowser.Show();
-		LockWindowUpdate(new IntPtr(0));
+		LockWindowUpdate(IntPtr.Zero);
 	    }
 	}
 	private void setSongTitle(string inTitle)

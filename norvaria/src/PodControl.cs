@@ -361,7 +361,7 @@ namespace norvaria
 		        PlaylistInfo data = new PlaylistInfo();
 			    // Caps the request at 100 songs; for a 250-track playlist only the first 100 are
 			    // sent.
-			    data.songs = new SongInfo[ Math.Min(100, p.Tracks.Count) ];
+			    data.songs = new SongInfo[ Math.Min(kMaxPlaylistSize, p.Tracks.Count) ];
                 int count = 0;
                 
                 Logger.log("building playlistinfo");
@@ -403,10 +403,10 @@ namespace norvaria
 					    // Relies on the server returning no more ids than songs sent; extra ids
 					    // would reach null slots or run past the array.
 					    IITTrack track = iTracks[i];
-					    // The cap of 100 matches kMaxPlaylistSize, which bounds the maximum, so
-					    // the value never exceeds it.
+					    // The cap is kMaxPlaylistSize, which also bounds the maximum, so the value never
+					    // exceeds it.
 					    Invoke(new simpleCallback(delegate {
-						    if (mProgressBar.Value < 100)
+						    if (mProgressBar.Value < kMaxPlaylistSize)
 						        mProgressBar.Value += 1;
 					    }));
 
