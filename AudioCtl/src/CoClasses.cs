@@ -87,7 +87,7 @@ namespace AudioCtl
     /// <summary>
     /// Runtime-callable wrapper for the recording coclass. ComSourceInterfaces names
     /// _IAudioRecordEvents as the outgoing event interface, so .NET events raised by the component
-    /// come through _IAudioRecordEvents_Event, and the sink helper above is the object that
+    /// come through _IAudioRecordEvents_Event, and the sink helper below is the object that
     /// receives those callbacks.
     /// </summary>
     [global::System.Runtime.InteropServices.TypeLibTypeAttribute((short)2)]
@@ -152,7 +152,7 @@ namespace AudioCtl
         public virtual extern int GetRightInputLevel();
         /// <summary>
         /// The mapping from level to decibels is done inside the component. DBToLevel is the
-        /// conversion the other way, and the shown code gives no range for nIn.
+        /// conversion the other way; no range is given for nIn.
         /// </summary>
         [global::System.Runtime.InteropServices.DispIdAttribute(21)]
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
